@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Management;
-using Selbera.Domain;
 
 namespace Bots.TestBench.Util
 {

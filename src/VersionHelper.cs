@@ -11,9 +11,7 @@ namespace Bots.TestBench.Util
         public static VersionEX AnalysisVersion(string versionStr)
         {
             VersionEX hw = new VersionEX();
-            // The dot in the pattern is unescaped, so any character may separate the numbers;
-            // Version.TryParse then rejects a match that is not dotted.
-            Regex reg = new Regex(@"(\d+(.\d+){1,3})");
+            Regex reg = new Regex(@"(\d+(\.\d+){1,3})");
             string hwStr = reg.Match(versionStr).Value;
             if (!string.IsNullOrEmpty(hwStr))
             {

@@ -4,7 +4,6 @@ using System.Management;
 using System.Threading.Tasks;
 using Microsoft.Win32;
 using System.Threading;
-using Selbera.Tool;
 using Bots.TestBench.Util.USBInstall;
 using System.IO;
 
