@@ -21,8 +21,12 @@ namespace Bots.TestBench.Util
             {
                 // Only DeviceID is selected here; the device properties are read per device
                 // through GetDeviceProperties below.
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(@"select DeviceID from Win32_PnPEntity");
-                ArrayList usbs = new ArrayList(searcher.Get());
+                ArrayList usbs;
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(@"select DeviceID from Win32_PnPEntity"))
+                using (ManagementObjectCollection collection = searcher.Get())
+                {
+                    usbs = new ArrayList(collection);
+                }
                 Dictionary<string, string[]> hw_usbs = new Dictionary<string, string[]>();
 
                 for (int i = 0; i < usbs.Count; i++)
@@ -52,7 +56,7 @@ namespace Bots.TestBench.Util
                         // The entry right after the friendly name is read as the key, so this
                         // relies on the order WMI returns the properties in.
                         if (strName != "DEVPKEY_Device_FriendlyName") continue;
-                        if (!info.ContainsKey(data))
+                        if (!info.ContainsKey(dp[j + 1].Properties["Data"].Value.ToString()))
                             info.Add(dp[j + 1].Properties["Data"].Value.ToString(), data.Substring(data.LastIndexOf("(") + 1).Replace(")", ""));
                         // The next entry was just consumed as the key, so it is skipped.
                         j++;//遍历下一条，不再需要重新判断

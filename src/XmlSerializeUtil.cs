@@ -227,8 +227,9 @@ namespace Bots.TestBench.Util
                         {
                             for (int i = 0; i < item.ChildNodes.Count; i++)
                             {
-                                // This assumes each indexed child is an element with attributes; a
-                                // comment or text child at that index would break the copy.
+                                // Children are paired by index; a pair that is not two elements (a
+                                // comment, say) is skipped.
+                                if (!(oldElement.ChildNodes[i] is XmlElement) || !(newElement.ChildNodes[i] is XmlElement)) continue;
                                 foreach (XmlAttribute att in oldElement.ChildNodes[i].Attributes)
                                 {
                                     //获取节点属性名称

@@ -143,10 +143,11 @@ namespace Bots.TestBench.Util.Tests
                 ":020000040800F2",
                 ":10000000000102030405060708090A0B0C0D0E0F78",
                 ":10001000101112131415161718191A1B1C1D1E1F68",
+                ":040020002021222356",
                 ":00000001FF",
                 ":10002000202122232425262728292A2B2C2D2E2F58",
             });
-            Assert.Equal("000102030405060708090A0B0C0D0E0F101112131415161718191A1B1C1D1E1F", FileHelper.ReadAllText(hex));
+            Assert.Equal("000102030405060708090A0B0C0D0E0F101112131415161718191A1B1C1D1E1F20212223", FileHelper.ReadAllText(hex));
 
             File.WriteAllText(PathOf("image.BIN"), "raw");
             File.WriteAllText(PathOf("notes.txt"), "text");

@@ -282,7 +282,7 @@ namespace Bots.TestBench.Util.IO
                                 {
                                     break;
                                 }
-                                else if (line.Substring(1, 1) == "1")
+                                else if (line.Substring(7, 2) == "00")
                                 {
                                     content += line.Substring(9, line.Length - 11);
                                 }

@@ -35,12 +35,19 @@ namespace Bots.TestBench.Util.USBInstall
          return   Task.Run(() =>
             {
                 // Marks the pool thread as foreground, so the process will not exit while the WMI
-                // query is running.
+                // query is running; it is set back to background when the query ends.
                 Thread.CurrentThread.IsBackground = false;
-                PnPEntity pnP = GetPnPEntity(vId, pId);
-                // Connected means a device matched and WMI reports its status as "OK".
-                bool connected = pnP != null && pnP.Status == "OK";
-                return connected;
+                try
+                {
+                    PnPEntity pnP = GetPnPEntity(vId, pId);
+                    // Connected means a device matched and WMI reports its status as "OK".
+                    bool connected = pnP != null && pnP.Status == "OK";
+                    return connected;
+                }
+                finally
+                {
+                    Thread.CurrentThread.IsBackground = true;
+                }
             });
         }
         public static string GetWindowsVersion()
