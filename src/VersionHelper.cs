@@ -15,7 +15,7 @@ namespace Bots.TestBench.Util
             string hwStr = reg.Match(versionStr).Value;
             if (!string.IsNullOrEmpty(hwStr))
             {
-                Version ver = new Version();
+                Version ver;
                 if (Version.TryParse(hwStr, out ver))
                 {
                     hw.Version = ver;

@@ -170,7 +170,6 @@ namespace Bots.TestBench.Util
         /// </summary>
         public static T XmlClone<T>(T t)
         {
-            T tmpT;
             XDocument xdoc = new XDocument();
             XmlWriter xwriter = xdoc.CreateWriter();
             XmlSerializer s = new XmlSerializer(typeof(T));
@@ -179,17 +178,14 @@ namespace Bots.TestBench.Util
             xwriter.Close();
 
             // Deserializing from the same XDocument avoids going through text or a stream.
-            tmpT = (T)s.Deserialize(xdoc.CreateReader());
-
-            return tmpT;
+            return (T)s.Deserialize(xdoc.CreateReader());
         }
         /// <summary>
         /// 把两个xml文件进行对比，把旧的xml根据节点名字逐一赋值到 新的xml里面
         /// </summary>
         public static void CompareElement(XmlNode oldNode, XmlNode newNode)
         {
-            var ChildNodes = oldNode.ChildNodes;
-            foreach (XmlNode item in ChildNodes)
+            foreach (XmlNode item in oldNode.ChildNodes)
             {
                 if (item.NodeType != XmlNodeType.Element) continue;
 

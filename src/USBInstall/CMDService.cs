@@ -37,8 +37,7 @@ namespace Bots.TestBench.Util.USBInstall
                     // The redirected output echoes the typed command line, so the result is taken
                     // after that echo. The +2 skips the line break that follows it.
                     int cmdIndex = output.IndexOf(cmd);
-                    string result = output.Substring(cmdIndex + cmd.Length+2);
-                    return result;
+                    return output.Substring(cmdIndex + cmd.Length+2);
                 }
             });
         }

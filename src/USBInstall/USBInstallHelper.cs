@@ -41,8 +41,7 @@ namespace Bots.TestBench.Util.USBInstall
                 {
                     PnPEntity pnP = GetPnPEntity(vId, pId);
                     // Connected means a device matched and WMI reports its status as "OK".
-                    bool connected = pnP != null && pnP.Status == "OK";
-                    return connected;
+                    return pnP != null && pnP.Status == "OK";
                 }
                 finally
                 {
@@ -74,19 +73,11 @@ namespace Bots.TestBench.Util.USBInstall
                         string desc = device["Description"] as string;
                         string service = device["Service"] as string;
                         string status = device["Status"] as string;
-                        Guid classGUID, parsedGuid;
-                        if (Guid.TryParse(device["ClassGuid"] as string, out parsedGuid))
-                        {
-                            classGUID = parsedGuid;
-                        }
-                        else
-                        {
-                            // A missing or unparsable ClassGuid becomes Guid.Empty instead of
-                            // failing the lookup.
-                            classGUID = Guid.Empty;
-                        }
-                        PnPEntity pnP = new PnPEntity(deviceId, name, desc, service, status, vId, pId, classGUID);
-                        return pnP;
+                        // A missing or unparsable ClassGuid becomes Guid.Empty instead of failing
+                        // the lookup.
+                        Guid classGUID;
+                        Guid.TryParse(device["ClassGuid"] as string, out classGUID);
+                        return new PnPEntity(deviceId, name, desc, service, status, vId, pId, classGUID);
                     }
                    
 
