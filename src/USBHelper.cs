@@ -41,11 +41,11 @@ namespace Bots.TestBench.Util
                     //如果设备已添加，则跳过
                     if (!hw_usbs.ContainsKey(devId))
                         hw_usbs.Add(devId, new string[8]);
-                    else if (hw_usbs.ContainsKey(devId)) continue;
+                    else continue;
 
                     ManagementObject obj = usb as ManagementObject;
-                    var methodPrams = obj.GetMethodParameters("GetDeviceProperties");
-                    ManagementBaseObject output = obj.InvokeMethod("GetDeviceProperties", methodPrams, new InvokeMethodOptions());
+                    var methodParams = obj.GetMethodParameters("GetDeviceProperties");
+                    ManagementBaseObject output = obj.InvokeMethod("GetDeviceProperties", methodParams, new InvokeMethodOptions());
                     if (output == null || output.Properties["deviceProperties"].Value == null) continue;
                     ManagementBaseObject[] dp = output.Properties["deviceProperties"].Value as ManagementBaseObject[];
                     for (int j = 0; j < dp.Length; j++)
