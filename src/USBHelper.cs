@@ -56,8 +56,9 @@ namespace Bots.TestBench.Util
                         // The entry right after the friendly name is read as the key, so this
                         // relies on the order WMI returns the properties in.
                         if (strName != "DEVPKEY_Device_FriendlyName") continue;
-                        if (!info.ContainsKey(dp[j + 1].Properties["Data"].Value.ToString()))
-                            info.Add(dp[j + 1].Properties["Data"].Value.ToString(), data.Substring(data.LastIndexOf("(") + 1).Replace(")", ""));
+                        string key = dp[j + 1].Properties["Data"].Value.ToString();
+                        if (!info.ContainsKey(key))
+                            info.Add(key, data.Substring(data.LastIndexOf("(") + 1).Replace(")", ""));
                         // The next entry was just consumed as the key, so it is skipped.
                         j++;//遍历下一条，不再需要重新判断
                     }
